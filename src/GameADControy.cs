@@ -34,6 +34,8 @@ public class GameADControy : MonoBehaviour
 
     void Awake()
     {
+        nInstace = this;
+        StartCoroutine(InitData());
     }
 
     IEnumerator InitData()
