@@ -734,6 +734,7 @@ namespace UnityEngine
                 }
                 FillLists((Component)pair.Value);
             }
+            copy.name = original.name + "(Clone)";
             copy.SetActive(original.active);
             return copy;
         }

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Starts the game as Unity would and reads commands from standard input; the end of input quits.
+/// Usage: Example [advert server config URL]
+/// </summary>
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Host.prefsFile = "playerprefs.txt";
+        Scene.Build(args.Length > 0 ? args[0] : "http://127.0.0.1:8000/ADShow.txt");
+        Host.Frame(Scene.frameTime);
+        System.Console.WriteLine(Scene.State());
+        string line;
+        while ((line = System.Console.ReadLine()) != null)
+        {
+            if (!Scene.Run(line))
+            {
+                System.Console.WriteLine("commands: start, home, level N, next, replay, sound on|off, music on|off, ad open|close, drag A [B ...] T, wait S, pause, resume");
+            }
+            System.Console.WriteLine(Scene.State());
+        }
+        Host.SendToAll("OnApplicationQuit");
+        PlayerPrefs.Save();
+    }
+}
