@@ -72,6 +72,7 @@ public class SoldierAI : MonoBehaviour {
         Dictionary<MapControl, int> mapAllN = new Dictionary<MapControl, int>();
         for (int i = 0; i < allMap.Count; i++) {
             mapN = 0f;
+            totalN = 0f;
             if (allMap[i].mapID == DataConfig.SoldiersType.NULL) {
                 nullList.Add(allMap[i]);
                 totalN += DataConfig.nullMap;
@@ -103,8 +104,6 @@ public class SoldierAI : MonoBehaviour {
                 totalN += distanceMap[allMap[i]] * DataConfig.distanceMap;
             }
 
-            // totalN is never reset inside the loop, so each base's score includes all earlier
-            // bases' scores and later bases in the list weigh more.
             mapAllN[allMap[i]] = (int)totalN;
             if (allCampCount.ContainsKey(allMap[i].mapID)) {
                 if (allMap[i].mapID != DataConfig.SoldiersType.NULL) {

@@ -124,19 +124,18 @@ public class UIControy : MonoBehaviour
         }
         isHidPass = isShow;
       
-        // Also runs when the panel is hidden, as through NextPass, so the value saved depends on
-        // dicLeve at that moment.
-        DataSave.SetMaxLeve(GameControy.nInstace.dicLeve + 1);
+        // Only showing the pass saves the next level and reports the pass; hiding it saves nothing.
+        if (isShow)
+        {
+            DataSave.SetMaxLeve(GameControy.nInstace.dicLeve + 1);
+            UmengGameExample.nInstace.SetTGLeve(GameControy.nInstace.dicLeve);
+        }
         PanelAnima(GamePassPanel, isShow);
-
-        UmengGameExample.nInstace.SetTGLeve(GameControy.nInstace.dicLeve);
     }
 
     public void NextPass()
     {
         GameControy.nInstace.NextGame();
-        // Start the next game before hiding the panel, because hiding writes SetMaxLeve from the
-        // already advanced level.
         GamePass(false);
     }
 
