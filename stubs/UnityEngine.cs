@@ -538,7 +538,6 @@ namespace UnityEngine
             DG.Tweening.Core.TweenManager.running.Clear();
             admob.Admob.instance = null;
             AndroidJavaObject.haveCP = false;
-            Application.platform = RuntimePlatform.LinuxPlayer;
             Input.mousePosition = Vector3.zero;
             Input.touchCount = 0;
         }
@@ -575,6 +574,7 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.done || c.owner.destroyed);
             DG.Tweening.Core.TweenManager.Step(deltaTime);
+            repaint.mousePosition = new Vector2(Input.mousePosition.x, 2 * Camera.centre.y - Input.mousePosition.y);
             foreach (Event e in guiEvent == null ? new[] { repaint } : new[] { guiEvent, repaint })
             {
                 Event.current = e;
