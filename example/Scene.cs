@@ -24,6 +24,7 @@ public static class Scene
         else
         {
             go.transform.SetParent(parent);
+            go.transform.localPosition = Vector3.zero;
         }
         foreach (System.Type type in components)
         {

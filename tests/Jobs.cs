@@ -93,12 +93,13 @@ public class Jobs
         GameObject own = Play.Base(0).gameObject;
         own.SendMessage("OnMouseEnter");
         own.SendMessage("OnMouseDown");
-        Host.Frame(Scene.frameTime);
+        own.SendMessage("OnMouseExit");
+        Input.mousePosition = new Vector3(100, 600, 0);
+        Scene.Wait(0.1f);
         RectTransform line = (RectTransform)Play.Base(0).UI.transform.Find("targetLine/Line");
         Assert.True(line.gameObject.activeInHierarchy);
-        float span = Vector2.Distance(Play.Base(0).UI.transform.localPosition, Play.Base(0).UI.transform.localPosition);
-        Assert.Equal(span - DataConfig.arrowOffset, line.sizeDelta.x);
-        own.SendMessage("OnMouseExit");
+        float toPointer = Vector2.Distance(Play.Base(0).UI.transform.localPosition, new Vector2(100 - 640, 600 - 360));
+        Assert.Equal(toPointer - DataConfig.arrowOffset, line.sizeDelta.x, 3);
         Play.Base(2).gameObject.SendMessage("OnMouseEnter");
         Host.Frame(Scene.frameTime);
         float toTarget = Vector2.Distance(Play.Base(0).UI.transform.localPosition, Play.Base(2).UI.transform.localPosition);
