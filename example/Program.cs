@@ -15,7 +15,17 @@ public static class Program
         string line;
         while ((line = System.Console.ReadLine()) != null)
         {
-            if (!Scene.Run(line))
+            bool known;
+            try
+            {
+                known = Scene.Run(line);
+            }
+            catch (System.Exception e) when (e is System.FormatException || e is System.ArgumentException || e is System.IndexOutOfRangeException || e is System.NullReferenceException)
+            {
+                System.Console.WriteLine("(no such base, number or map: " + e.Message + ")");
+                known = true;
+            }
+            if (!known)
             {
                 System.Console.WriteLine("commands: start, home, level N, next, replay, sound on|off, music on|off, ad open|close, drag A [B ...] T, wait S, pause, resume");
             }

@@ -253,7 +253,12 @@ public static class Scene
     /// </summary>
     public static void Drag(params int[] path)
     {
-        GameObject first = Map().GetChild(path[0]).gameObject;
+        GameObject[] bases = new GameObject[path.Length];
+        for (int i = 0; i < path.Length; i++)
+        {
+            bases[i] = Map().GetChild(path[i]).gameObject;
+        }
+        GameObject first = bases[0];
         GameObject over = first;
         Point(first, EventType.MouseDown);
         first.SendMessage("OnMouseEnter");
@@ -261,7 +266,7 @@ public static class Scene
         for (int i = 1; i < path.Length; i++)
         {
             over.SendMessage("OnMouseExit");
-            over = Map().GetChild(path[i]).gameObject;
+            over = bases[i];
             Point(over, EventType.MouseDrag);
             over.SendMessage("OnMouseEnter");
         }
