@@ -209,7 +209,10 @@ public static class Scene
         switch (w[0] + (w[0] == "sound" || w[0] == "music" || w[0] == "ad" ? " " + arg : ""))
         {
             case "start": Press(UI("GameStar/StarBtn"), ui.StarBtn); break;
-            case "home": Press(UI("HomeBtn"), ui.StarPanel); break;
+            case "home":
+                // The scene's home button calls both, as its click list would in Unity.
+                Press(UI("HomeBtn"), () => { ui.StarPanel(); GameControy.nInstace.InitData(false); });
+                break;
             case "level":
                 Transform btn = UI("GameStar/Grid/" + arg);
                 Press(btn, () => btn.GetComponent<LeveBtn>().BtnClick());

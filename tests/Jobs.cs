@@ -47,6 +47,14 @@ public class Jobs
         Assert.True(Play.UI("GameStar").gameObject.activeSelf);
         Assert.Equal(21, Play.UI("GameStar/Grid").childCount);
         Assert.True(Open(3));
+        int before = Play.Base(0).dicNumber;
+        Scene.Wait(5);
+        Scene.Run("drag 0 1");
+        Assert.Equal(before, Play.Base(0).dicNumber);
+        Scene.Run("level 3");
+        Host.Frame(Scene.frameTime);
+        Scene.Run("drag 0 2");
+        Assert.Equal(10, Play.Base(0).dicNumber);
     }
 
     [Fact]
