@@ -10,7 +10,6 @@ using Daldatix.PlayTheBall.Vibration;
 public static class Scene
 {
     public const float frameTime = 0.05f;
-    const float screenHeight = 720; // the camera stand-in's screen
     static List<GameObject> roots = new List<GameObject>();
 
     static GameObject Make(string name, Transform parent, bool rect = false, params System.Type[] components)
@@ -166,7 +165,7 @@ public static class Scene
         return map;
     }
 
-    static Transform UI(string path)
+    public static Transform UI(string path)
     {
         return GameObject.Find("Canvas").transform.Find(path);
     }
@@ -281,7 +280,7 @@ public static class Scene
     {
         Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
         Input.mousePosition = screen;
-        Host.Frame(frameTime, new Event { type = type, mousePosition = new Vector2(screen.x, screenHeight - screen.y) });
+        Host.Frame(frameTime, new Event { type = type });
     }
 
     /// <summary>

@@ -363,9 +363,8 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
     }
 
-    public class SpriteRenderer : Component
+    public class SpriteRenderer : Behaviour
     {
-        public bool enabled = true;
         public Sprite sprite;
         public Color color = new Color(1, 1, 1);
     }
@@ -548,7 +547,7 @@ namespace UnityEngine
             Resources.assets[path] = root;
         }
 
-        // One frame: Start, Update, coroutines, tweens, OnGUI for the given event and a repaint, then the destroys.
+        // One frame: Start, Update, coroutines, tweens, OnGUI for the given event and a repaint, each at the pointer, then the destroys.
         public static void Frame(float deltaTime, Event guiEvent = null)
         {
             Time.deltaTime = deltaTime;
@@ -571,9 +570,9 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.done || c.owner.destroyed);
             DG.Tweening.Core.TweenManager.Step(deltaTime);
-            repaint.mousePosition = new Vector2(Input.mousePosition.x, 2 * Camera.centre.y - Input.mousePosition.y);
             foreach (Event e in guiEvent == null ? new[] { repaint } : new[] { guiEvent, repaint })
             {
+                e.mousePosition = new Vector2(Input.mousePosition.x, 2 * Camera.centre.y - Input.mousePosition.y);
                 Event.current = e;
                 foreach (MonoBehaviour b in Behaviours()) Call(b, "OnGUI", null);
             }

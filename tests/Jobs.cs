@@ -11,7 +11,7 @@ public class Jobs
 {
     static bool Open(int level)
     {
-        return Play.UI("GameStar/Grid/" + level).GetComponent<Button>().interactable;
+        return Scene.UI("GameStar/Grid/" + level).GetComponent<Button>().interactable;
     }
 
     [Fact]
@@ -20,7 +20,7 @@ public class Jobs
         PlayerPrefs.DeleteAll();
         DataSave.SetMaxLeve(3);
         Play.Fresh(keepPrefs: true);
-        Transform grid = Play.UI("GameStar/Grid");
+        Transform grid = Scene.UI("GameStar/Grid");
         Assert.Equal(21, grid.childCount);
         Assert.Equal("20", grid.GetChild(20).Find("Text").GetComponent<Text>().text);
         Assert.True(Open(3));
@@ -39,13 +39,13 @@ public class Jobs
         DataSave.SetMaxLeve(2);
         Scene.Run("start");
         Assert.Equal(2, GameControy.nInstace.dicLeve);
-        Assert.True(Play.UI("GameStar").gameObject.activeSelf);
+        Assert.True(Scene.UI("GameStar").gameObject.activeSelf);
         Scene.Wait(1.1f);
-        Assert.False(Play.UI("GameStar").gameObject.activeSelf);
+        Assert.False(Scene.UI("GameStar").gameObject.activeSelf);
         DataSave.SetMaxLeve(3);
         Scene.Run("home");
-        Assert.True(Play.UI("GameStar").gameObject.activeSelf);
-        Assert.Equal(21, Play.UI("GameStar/Grid").childCount);
+        Assert.True(Scene.UI("GameStar").gameObject.activeSelf);
+        Assert.Equal(21, Scene.UI("GameStar/Grid").childCount);
         Assert.True(Open(3));
         int before = Play.Base(0).dicNumber;
         Scene.Wait(5);
@@ -62,21 +62,21 @@ public class Jobs
     {
         Play.Fresh();
         Scene.Run("start");
-        Transform mapUIs = Play.UI("Map");
+        Transform mapUIs = Scene.UI("Map");
         Assert.Equal(5, mapUIs.childCount);
-        Assert.True(Play.UI("HelpPanel").gameObject.activeSelf);
+        Assert.True(Scene.UI("HelpPanel").gameObject.activeSelf);
         Assert.True(DataConfig.isSuspend);
         Assert.Equal("容量: 100", Play.Base(0).UI.transform.Find("rlTxt").GetComponent<Text>().text);
         Play.Level(3);
         Assert.Equal(1, GameObject.Find("Game/Map").transform.childCount);
         Assert.Equal(5, mapUIs.childCount);
-        Assert.False(Play.UI("HelpPanel").gameObject.activeSelf);
+        Assert.False(Scene.UI("HelpPanel").gameObject.activeSelf);
         Assert.Equal("产速: X 2", Play.Base(1).UI.transform.Find("sxTxt").GetComponent<Text>().text);
         Assert.True(Play.Logged("Umeng: StartLevel 3"));
         Play.Level(4);
         Assert.True(Play.Base(3).UI.transform.Find("Roads/0").gameObject.activeSelf);
         GameControy.nInstace.LoadLeve(21);
-        Assert.True(Play.UI("TGPanel").gameObject.activeSelf);
+        Assert.True(Scene.UI("TGPanel").gameObject.activeSelf);
         Assert.Equal(4, GameControy.nInstace.dicLeve);
     }
 
@@ -157,7 +157,7 @@ public class Jobs
             Scene.Drag(0, target);
             Scene.Wait(4);
         }
-        Assert.True(Play.UI("GamePass").gameObject.activeSelf);
+        Assert.True(Scene.UI("GamePass").gameObject.activeSelf);
         Assert.True(Play.Logged("AudioSource.Play: win"));
         Assert.True(Play.Logged("Umeng: FinishLevel 1"));
         Assert.Equal(2, DataSave.GetMaxLeve());
@@ -165,7 +165,7 @@ public class Jobs
         Play.Fresh();
         Play.Level(2);
         Play.Base(0).UnderAttack(100, DataConfig.SoldiersType.ID2);
-        Assert.True(Play.UI("GameOver").gameObject.activeSelf);
+        Assert.True(Scene.UI("GameOver").gameObject.activeSelf);
         Assert.True(Play.Logged("AudioSource.Play: lose"));
         Assert.True(Play.Logged("Admob: interstitial shown"));
     }
@@ -179,7 +179,7 @@ public class Jobs
         Scene.Run("next");
         Assert.Equal(2, GameControy.nInstace.dicLeve);
         Scene.Wait(1.1f);
-        Assert.False(Play.UI("GamePass").gameObject.activeSelf);
+        Assert.False(Scene.UI("GamePass").gameObject.activeSelf);
         Scene.Run("home");
         Assert.True(Open(2));
         Assert.False(Open(3));
@@ -190,7 +190,7 @@ public class Jobs
         Assert.Equal(2, GameControy.nInstace.dicLeve);
         Assert.Equal(DataConfig.SoldiersType.self, Play.Base(0).mapID);
         Scene.Wait(1.1f);
-        Assert.False(Play.UI("GameOver").gameObject.activeSelf);
+        Assert.False(Scene.UI("GameOver").gameObject.activeSelf);
     }
 
     [Fact]
@@ -201,12 +201,12 @@ public class Jobs
         Scene.Run("sound off");
         Scene.Run("music off");
         Assert.Equal(0, PlayerPrefs.GetInt("Sound"));
-        Assert.True(Play.UI("PlayerSoundBtn").gameObject.activeSelf);
-        Assert.False(Play.UI("CleanSoundBtn").gameObject.activeSelf);
+        Assert.True(Scene.UI("PlayerSoundBtn").gameObject.activeSelf);
+        Assert.False(Scene.UI("CleanSoundBtn").gameObject.activeSelf);
         Assert.Equal(0f, SoundControl.nInstace.GetComponent<AudioSource>().volume);
         Play.Fresh(keepPrefs: true);
         Assert.Equal(0f, SoundControl.nInstace.GetComponent<AudioSource>().volume);
-        Assert.False(Play.UI("CleanMusicBtn").gameObject.activeSelf);
+        Assert.False(Scene.UI("CleanMusicBtn").gameObject.activeSelf);
         Scene.Run("sound on");
         Assert.Equal(1f, SoundControl.nInstace.GetComponent<AudioSource>().volume);
         Assert.Equal(1, PlayerPrefs.GetInt("Sound"));
@@ -264,11 +264,11 @@ public class Jobs
 
         Play.Level(2);
         Play.Win();
-        Assert.True(Play.UI("SelfADPanel").gameObject.activeSelf);
-        Assert.Equal("Play it", Play.UI("SelfADPanel/GameBtn/Text").GetComponent<Text>().text);
+        Assert.True(Scene.UI("SelfADPanel").gameObject.activeSelf);
+        Assert.Equal("Play it", Scene.UI("SelfADPanel/GameBtn/Text").GetComponent<Text>().text);
         Assert.True(Play.Logged("Umeng: Event ShowSelfAD"));
         Scene.Run("ad open");
-        Assert.False(Play.UI("SelfADPanel").gameObject.activeSelf);
+        Assert.False(Scene.UI("SelfADPanel").gameObject.activeSelf);
         Assert.True(Play.Logged("Application.OpenURL: https://itunes.apple.com/cn/app/id77"));
         Assert.True(Play.Logged("Umeng: Event ClickSelfAD"));
     }
@@ -343,11 +343,11 @@ public class Jobs
         Transform marker = ClickControl.nInstace.transform;
         Vector3 at = Camera.main.WorldToScreenPoint(Play.Base(2).transform.position);
         Input.mousePosition = at;
-        Host.Frame(Scene.frameTime, new Event { type = EventType.MouseDown, mousePosition = new Vector2(at.x, 720 - at.y) });
+        Host.Frame(Scene.frameTime, new Event { type = EventType.MouseDown });
         Assert.Equal(Play.Base(2).transform.position.x, marker.position.x, 3);
         Assert.Equal(Play.Base(2).transform.position.y, marker.position.y, 3);
-        Assert.Equal(at.x - 640, Play.UI("MousePosition").localPosition.x, 3);
-        Host.Frame(Scene.frameTime, new Event { type = EventType.MouseUp, mousePosition = new Vector2(at.x, 720 - at.y) });
+        Assert.Equal(at.x - 640, Scene.UI("MousePosition").localPosition.x, 3);
+        Host.Frame(Scene.frameTime, new Event { type = EventType.MouseUp });
         Assert.False(ClickControl.nInstace.GetComponent<SpriteRenderer>().enabled);
         Assert.False(ClickControl.nInstace.isClick);
     }

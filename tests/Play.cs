@@ -37,11 +37,6 @@ public static class Play
         return Host.log.FindAll(l => l.Contains(text)).Count;
     }
 
-    public static Transform UI(string path)
-    {
-        return GameObject.Find("Canvas").transform.Find(path);
-    }
-
     // Starts level n and lets its map set itself up.
     public static void Level(int n)
     {

@@ -10,7 +10,7 @@ public class Rules
 
     static bool Showing(string panel)
     {
-        return Play.UI(panel).gameObject.activeSelf;
+        return Scene.UI(panel).gameObject.activeSelf;
     }
 
     [Fact]
