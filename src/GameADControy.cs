@@ -128,7 +128,7 @@ public class GameADControy : MonoBehaviour
 
             if(imgUrl != null)
             {
-                StartCoroutine(LoadImg(gameID, imgUrl, imgUrl2, gameName));
+                StartCoroutine(LoadImg(gameID, imgUrl, gameName, gameName));
             }
         }
     }

@@ -45,7 +45,9 @@ public class HelpControy : MonoBehaviour
         {
             return;
         }
-        // Each pass snaps back to the start and tweens to the end in 2 seconds, linearly.
+        // Each pass ends any hand tween still running, snaps back to the start and tweens to the end
+        // in 2 seconds, linearly.
+        szImg.DOKill();
         szImg.position = starP;
         Tweener nT = szImg.DOMove(endP, 2, false);
         nT.SetEase(Ease.Linear);

@@ -10,7 +10,7 @@ public class OperationControl : MonoBehaviour {
     public static OperationControl nInstace;
     MapControl targetMap;
     public bool isRoad;
-    Dictionary<GameObject, GameObject> roadShip = new Dictionary<GameObject, GameObject>();
+    List<KeyValuePair<GameObject, GameObject>> roadShip = new List<KeyValuePair<GameObject, GameObject>>();
     List<MapControl> selfMapControl = new List<MapControl>();
     public List<MapControl> allMapControl = new List<MapControl>();
     List<SoldierControy> allSoldier = new List<SoldierControy>();
@@ -38,7 +38,7 @@ public class OperationControl : MonoBehaviour {
             }
         }
         if (!isFind) {
-            roadShip[item] = target;
+            roadShip.Add(new KeyValuePair<GameObject, GameObject>(item, target));
             Transform road = nRoad.gameObject.transform;
 
             road.LookAt(target.transform);
@@ -235,9 +235,13 @@ public class OperationControl : MonoBehaviour {
         if (selfMapControl.Count == 0 || targetMap == null) {
             return;
         }
-        // The road check uses only the most recently added base. Every selected base then sends
-        // troops, except a selected base that is also the target.
-        MapControl targetMapControl = selfMapControl[selfMapControl.Count - 1].GetComponent<MapControl>();
+        // The road check uses only the most recently added base that is not the target. Every
+        // selected base then sends troops, except a selected base that is also the target.
+        int last = selfMapControl.Count - 1;
+        if (selfMapControl[last] == targetMap && last > 0) {
+            last -= 1;
+        }
+        MapControl targetMapControl = selfMapControl[last].GetComponent<MapControl>();
         if (isRoad) {
             bool isFind = false;
             for (int i = 0; i < targetMapControl.targeMaps.Count; i++) {

@@ -241,7 +241,7 @@ public class UIControy : MonoBehaviour
         }
         else
         {
-            nPanel.DOMoveX(endPositionX, MoveSpeed).SetEase(Ease.Linear).onComplete = () =>
+            nPanel.DOLocalMoveX(endPositionX, MoveSpeed).SetEase(Ease.Linear).onComplete = () =>
             {
                 // Deactivate only once the slide ends so the panel stays visible while it leaves.
                 nPanel.gameObject.SetActive(false);

@@ -26,15 +26,20 @@ namespace DG.Tweening
             return Core.TweenManager.Add(target, target.position, endValue, duration, v => target.position = v);
         }
 
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            Vector3 from = target.position;
-            return Core.TweenManager.Add(target, from, new Vector3(endValue, from.y, from.z), duration, v => target.position = new Vector3(v.x, target.position.y, target.position.z));
+            Vector3 from = target.localPosition;
+            return Core.TweenManager.Add(target, from, new Vector3(endValue, from.y, from.z), duration, v => target.localPosition = new Vector3(v.x, target.localPosition.y, target.localPosition.z));
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
             return Core.TweenManager.Add(target, target.localScale, new Vector3(endValue, endValue, endValue), duration, v => target.localScale = v);
+        }
+
+        public static int DOKill(this Transform target)
+        {
+            return Core.TweenManager.running.RemoveAll(t => t.target == target);
         }
     }
 }
@@ -52,11 +57,15 @@ namespace DG.Tweening.Core
             return t;
         }
 
-        // A tween whose target is gone stops quietly; a finished one calls onComplete once.
+        // A tween whose target is gone stops quietly, as does a killed one; a finished one calls onComplete once.
         internal static void Step(float deltaTime)
         {
             foreach (Tweener t in running.ToArray())
             {
+                if (!running.Contains(t))
+                {
+                    continue;
+                }
                 if (t.target == null)
                 {
                     running.Remove(t);

@@ -260,6 +260,7 @@ public class Jobs
         }
         server.Stop();
         Assert.Equal(40, GameADControy.dataList[0].img.texture.width);
+        Assert.Equal("Play it", GameADControy.dataList[0].name);
         Assert.True(GameADControy.nInstace.ISRead());
 
         Play.Level(2);

@@ -79,6 +79,9 @@ public class Rules
         Assert.True(Play.Logged("路径不能攻击这个目标"));
         Scene.Drag(0, 1);
         Assert.Equal(10, Play.Base(0).dicNumber);
+        Play.Base(1).UnderAttack(1000, self);
+        Scene.Drag(0, 1);
+        Assert.Equal(5, Play.Base(0).dicNumber);
 
         Play.Fresh();
         Scene.Run("start");
