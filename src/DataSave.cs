@@ -12,13 +12,13 @@ public class DataSave : MonoBehaviour
 
     public static void SetMaxLeve(int nLeve)
     {
-        int first = PlayerPrefs.GetInt(MaxLeve + string.Empty);
+        int first = PlayerPrefs.GetInt(MaxLeve);
         if (nLeve <= first)
         {
             return;
         }
 
-        PlayerPrefs.SetInt(MaxLeve + string.Empty, nLeve);
+        PlayerPrefs.SetInt(MaxLeve, nLeve);
         PlayerPrefs.Save();
     }
 
@@ -46,8 +46,7 @@ public class DataSave : MonoBehaviour
     //金币数量
     public static void SetGoldNumber(int goldNumber)
     {
-        int nMoney = PlayerPrefs.GetInt(GoldName);
-        PlayerPrefs.SetInt(GoldName + string.Empty, goldNumber);
+        PlayerPrefs.SetInt(GoldName, goldNumber);
         PlayerPrefs.Save();
     }
 
