@@ -45,8 +45,7 @@ public class GameADControy : MonoBehaviour
 
         if (www.error == null && www.text != null)
         {
-            string str = www.text;
-            JXInitData(str);
+            JXInitData(www.text);
         }
     }
 
@@ -82,7 +81,7 @@ public class GameADControy : MonoBehaviour
 
             string id = ht1["id"].ToString();
 
-            if (id == dicID + string.Empty)
+            if (id == dicID.ToString())
             {
                 if (ht1["isClose"].ToString() == "1")
                 {
@@ -101,8 +100,7 @@ public class GameADControy : MonoBehaviour
 
         if (www.error == null && www.text != null)
         {
-            string str = www.text;
-            JXADData(str);
+            JXADData(www.text);
         }
     }
 
@@ -123,7 +121,6 @@ public class GameADControy : MonoBehaviour
 
             string gameID = ht1["id"].ToString();
             string imgUrl = ht1["imgUrl"].ToString();
-            string imgUrl2 = ht1["imgUrl"].ToString();
             string gameName = ht1["introduce"].ToString();
 
             if(imgUrl != null)
@@ -154,16 +151,16 @@ public class GameADControy : MonoBehaviour
 
     public bool ISRead()
     {
-        bool hhh = false;
+        bool isShow = false;
         if (dataList.Count > 0)//显示
         {
             int rad = Random.Range(0, 100);
             if(rad < Proportion)
             {
-                hhh = true;
+                isShow = true;
             }
         }
-        return hhh;
+        return isShow;
     }
 
 
@@ -171,7 +168,6 @@ public class GameADControy : MonoBehaviour
     public ShowDataType GetADData()
     {
         int nRand = Random.Range(0, dataList.Count);
-        ShowDataType returnObje = dataList[nRand];
-        return returnObje;
+        return dataList[nRand];
     }
 }
