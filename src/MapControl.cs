@@ -53,7 +53,7 @@ public class MapControl : MonoBehaviour {
                     } else {
                         newTargetRoad = roads.GetChild(i).gameObject;
                     }
-                    OperationControl.nInstace.InitRoad(gameObject, item, newTargetRoad.gameObject);
+                    OperationControl.nInstace.InitRoad(gameObject, item, newTargetRoad);
                     AddAttack(item);
                 }
             }
@@ -65,23 +65,23 @@ public class MapControl : MonoBehaviour {
     /// the list is not added again.
     /// </summary>
     public void AddAttack(GameObject nItem) {
-        bool isN = false;
+        bool isFind = false;
         for (int i = 0; i < targeMaps.Count; i++) {
             if (targeMaps[i] == nItem) {
-                isN = true;
+                isFind = true;
             }
         }
-        if (!isN) {
+        if (!isFind) {
             targeMaps.Add(nItem);
         }
-        bool isM = false;
+        bool isTargetFind = false;
         MapControl targetMapControl = nItem.GetComponent<MapControl>();
         for (int i = 0; i < targetMapControl.targeMaps.Count; i++) {
             if (targetMapControl.targeMaps[i] == gameObject) {
-                isM = true;
+                isTargetFind = true;
             }
         }
-        if (!isM) {
+        if (!isTargetFind) {
             targetMapControl.targeMaps.Add(gameObject);
         }
     }
@@ -123,8 +123,6 @@ public class MapControl : MonoBehaviour {
     }
 
     public void SetType() {
-        Transform self = transform;
-
         Color nColor = Color.gray;
         float qzValue = 0.3f;
 
@@ -147,8 +145,8 @@ public class MapControl : MonoBehaviour {
             nColor.a = qzValue;
         }
         transform.Find("SelfQZ").GetComponent<SpriteRenderer>().color = nColor;
-        var heji = transform.Find("Model/1/FloorGlow").GetComponent<ParticleSystem>().main;
-        heji.startColor = nColor;
+        var glowMain = transform.Find("Model/1/FloorGlow").GetComponent<ParticleSystem>().main;
+        glowMain.startColor = nColor;
     }
 
     public void InitGame() {
@@ -224,18 +222,17 @@ public class MapControl : MonoBehaviour {
     /// </summary>
     public void DispatchTroops(MapControl targetMap, List<MapControl> targetMaps = null) {
         if (dicNumber >  1) {
-            int y = 0;
+            int sendNumber = 0;
             if (dicNumber % 2 == 0) {
-                y = dicNumber / 2;
+                sendNumber = dicNumber / 2;
             } else {
-                y = (dicNumber - 1) / 2;
+                sendNumber = (dicNumber - 1) / 2;
             }
-            dicNumber = dicNumber - y;
+            dicNumber = dicNumber - sendNumber;
             UpdateTxt(dicNumber);
-            int n = (int)mapID;
             // The soldier container's children are indexed by the ownership enum value, so their
             // order must match the enum order.
-            transform.Find("soldier").transform.GetChild(n).GetComponent<SoldierCreate>().InitCreate(this, targetMap, y, scSpeed);
+            transform.Find("soldier").GetChild((int)mapID).GetComponent<SoldierCreate>().InitCreate(this, targetMap, sendNumber, scSpeed);
         }
     }
 
