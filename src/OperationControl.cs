@@ -39,7 +39,7 @@ public class OperationControl : MonoBehaviour {
         }
         if (!isFind) {
             roadShip.Add(new KeyValuePair<GameObject, GameObject>(item, target));
-            Transform road = nRoad.gameObject.transform;
+            Transform road = nRoad.transform;
 
             road.LookAt(target.transform);
             road.right = target.GetComponent<MapControl>().UI.transform.position - road.position;
@@ -61,9 +61,8 @@ public class OperationControl : MonoBehaviour {
     }
 
     public void InitAllMap() {
-        Transform all = transform;
-        for (int i = 0; i < all.childCount; i++) {
-            MapControl nMapControl = all.GetChild(i).GetComponent<MapControl>();
+        for (int i = 0; i < transform.childCount; i++) {
+            MapControl nMapControl = transform.GetChild(i).GetComponent<MapControl>();
             nMapControl.InitGame();
         }
         GameControy.nInstace.InitData(true);
@@ -91,38 +90,38 @@ public class OperationControl : MonoBehaviour {
     /// every base is theirs and no rival soldier is in transit. The loss check runs first.
     /// </summary>
     public void GmaeOver() {
-        bool lostOver = false;
-        bool passOver = false;
+        bool hasOtherMap = false;
+        bool hasSelfMap = false;
 
         for (int i = 0; i < allMapControl.Count; i++) {
             if (allMapControl[i].mapID == DataConfig.SoldiersType.self) {
-                passOver = true;
+                hasSelfMap = true;
             } else {
-                lostOver = true;
+                hasOtherMap = true;
             }
         }
-        if (!passOver) {
-            bool otherOver = false;
+        if (!hasSelfMap) {
+            bool hasSelfSoldier = false;
             for (int i = 0; i < allSoldier.Count; i++) {
                 if (allSoldier[i].mapID == DataConfig.SoldiersType.self) {
-                    otherOver = true;
+                    hasSelfSoldier = true;
                     break;
                 }
             }
-            if (!otherOver) {
+            if (!hasSelfSoldier) {
                 UIControy.nInstace.GameOver(true); 
                 return;
             }
         }
-        if (!lostOver) {
-            bool nOver = false;
+        if (!hasOtherMap) {
+            bool hasOtherSoldier = false;
             for (int i = 0; i < allSoldier.Count; i++) {
                 if (allSoldier[i].mapID != DataConfig.SoldiersType.self) {
-                    nOver = true;
+                    hasOtherSoldier = true;
                     break;
                 }
             }
-            if (!nOver) {
+            if (!hasOtherSoldier) {
                 UIControy.nInstace.GamePass(true);
                 return;
             }
@@ -159,8 +158,7 @@ public class OperationControl : MonoBehaviour {
                     arrows.SetActive(true);
                 }
                 if (targetMap == null) {
-                    Vector3 mousePosition2 = MousePosition.position;
-                    arrows.transform.right = mousePosition2 - arrows.transform.position;
+                    arrows.transform.right = MousePosition.position - arrows.transform.position;
                     Vector2 vectorA = selfMapControl[i].UI.GetComponent<RectTransform>().localPosition;
                     Vector2 vectorB = MousePosition.GetComponent<RectTransform>().localPosition;
                     float distance = Vector2.Distance(vectorA, vectorB) - DataConfig.arrowOffset;
@@ -241,11 +239,11 @@ public class OperationControl : MonoBehaviour {
         if (selfMapControl[last] == targetMap && last > 0) {
             last -= 1;
         }
-        MapControl targetMapControl = selfMapControl[last].GetComponent<MapControl>();
+        MapControl lastMapControl = selfMapControl[last];
         if (isRoad) {
             bool isFind = false;
-            for (int i = 0; i < targetMapControl.targeMaps.Count; i++) {
-                if (targetMapControl.targeMaps[i] == targetMap.gameObject) {
+            for (int i = 0; i < lastMapControl.targeMaps.Count; i++) {
+                if (lastMapControl.targeMaps[i] == targetMap.gameObject) {
                     isFind = true;
                     break;
                 }
