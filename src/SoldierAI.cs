@@ -40,8 +40,8 @@ public class SoldierAI : MonoBehaviour {
 
     public void AttackAI() {
         // Random.Range(0, 100) gives 0 to 99, so 50 passes on 0 to 50, 51 of 100 rolls.
-        int nInt = Random.Range(0, 100);
-        if (nInt > JudProbability) {
+        int nRandom = Random.Range(0, 100);
+        if (nRandom > JudProbability) {
             return;
         }
         List<MapControl> allMap = OperationControl.nInstace.allMapControl;
@@ -118,7 +118,7 @@ public class SoldierAI : MonoBehaviour {
         }
 
         MapControl dicitem = null;
-        int falseMaxDic = 0;
+        int totalWeight = 0;
 
         Dictionary<MapControl, int> selfAttack = new Dictionary<MapControl, int>();
         // The dominant-faction rule runs only when more than two factions hold bases. If the
@@ -129,18 +129,18 @@ public class SoldierAI : MonoBehaviour {
             int maxValue = 0;
             DataConfig.SoldiersType maxKey = DataConfig.SoldiersType.NULL;
             int twoValue = 0;
-            int falseCount = 0;
+            int campIndex = 0;
             foreach (KeyValuePair<DataConfig.SoldiersType, int> kvp in allCampCount) {
-                if (falseCount == 0) {
+                if (campIndex == 0) {
                     maxKey = kvp.Key;
                     maxValue = kvp.Value;
-                } else if (falseCount == 1) {
+                } else if (campIndex == 1) {
                     twoValue = kvp.Value;
                 }
-                falseCount += 1;
+                campIndex += 1;
             }
             if (maxKey != dicMapControl.mapID) {
-                float totalBL = (maxValue * 1f / (twoValue * 1f));
+                float totalBL = (float)maxValue / twoValue;
                 Debug.Log("最强大的势力是:" + maxKey);
                 if (totalBL >= DataConfig.numberDisparity) {
                     foreach (KeyValuePair<MapControl, int> kvp in mapAllN) {
@@ -163,16 +163,16 @@ public class SoldierAI : MonoBehaviour {
         }
 
         foreach (KeyValuePair<MapControl, int> kvp in selfAttack) {
-            falseMaxDic += kvp.Value;
+            totalWeight += kvp.Value;
         }
         // Roll from 1 to the total weight. Each candidate owns the range from after the previous
         // running sum up to its own sum, so a weight of 0 can never be picked.
-        int dicRandomCout = Random.Range(1, falseMaxDic + 1);
+        int dicRandomCout = Random.Range(1, totalWeight + 1);
         int dicAll = 0;
         foreach (KeyValuePair<MapControl, int> kvp in selfAttack) {
-            int falseMin = dicAll;
+            int rangeMin = dicAll;
             dicAll += kvp.Value;
-            if (dicRandomCout > falseMin && dicRandomCout <= dicAll) {
+            if (dicRandomCout > rangeMin && dicRandomCout <= dicAll) {
                 dicitem = kvp.Key;
                 break;
             }
