@@ -1,4 +1,5 @@
 using UnityEngine;
+using MoreMountains.NiceVibrations;
 
 /// <summary>
 /// Moves from its own territory toward a target territory and delivers its attack value there on
@@ -39,8 +40,8 @@ public class SoldierControy : MonoBehaviour
         if (isMove)
         {
           
-           Vector3 newTransform = targetPosition - this.transform.position;
-            this.transform.position += newTransform.normalized * nSpeed *DataConfig.moveSpeed* Time.deltaTime;
+           Vector3 direction = targetPosition - this.transform.position;
+            this.transform.position += direction.normalized * nSpeed *DataConfig.moveSpeed* Time.deltaTime;
             // The 1-unit arrival radius must exceed one frame's step, otherwise a fast soldier
             // overshoots and oscillates around the target.
             if (Vector3.Distance(targetPosition, this.transform.position) < 1f)
@@ -62,7 +63,7 @@ public class SoldierControy : MonoBehaviour
         // Haptics fire only for the player's own soldiers.
         if (mapID == DataConfig.SoldiersType.self)
         {
-            MoreMountains.NiceVibrations.MMVibrationManager.Haptic(MoreMountains.NiceVibrations.HapticTypes.LightImpact);
+            MMVibrationManager.Haptic(HapticTypes.LightImpact);
         }
     }
 
