@@ -17,7 +17,7 @@ public class SoldierCreate : MonoBehaviour
         // Needs a child with exactly this object's name; without one nSoldier is null and Awake
         // throws.
         var nSoldier = soldierPrefab.transform.Find(transform.name);
-        nItem = nSoldier.transform.GetChild(0).gameObject;
+        nItem = nSoldier.GetChild(0).gameObject;
         for (int i = 0; i < nSoldier.childCount; i++)
         {
             soldierPosition.Add(nSoldier.GetChild(i).localPosition);
@@ -33,10 +33,10 @@ public class SoldierCreate : MonoBehaviour
         soldierControy.Clear();
         for (int i = 0; i < transform.childCount; i++)
         {
-            var nSoldierControy = transform.GetChild(i);
-            if (!nSoldierControy.gameObject.activeSelf)
+            var child = transform.GetChild(i);
+            if (!child.gameObject.activeSelf)
             {
-               soldierControy.Add(nSoldierControy.GetComponent<SoldierControy>());
+               soldierControy.Add(child.GetComponent<SoldierControy>());
             }
         }
         int j = 0;
@@ -70,20 +70,20 @@ public class SoldierCreate : MonoBehaviour
             // Example with 5 slots: attack 3 sends three soldiers worth 1 each.
             if (attack <= soldierPosition.Count)
             {
-                soldierControy[i].GetComponent<SoldierControy>().InitData(mapControl, targetMap, 1, speed);
+                soldierControy[i].InitData(mapControl, targetMap, 1, speed);
             }
             else
             {
-                // Integer division, already floored. Example: attack 12 with 5 slots gives j2 = 2;
+                // Integer division, so floored. Example: attack 12 with 5 slots gives j2 = 2;
                 // the first four carry 2 and the last carries 12 - 2*4 = 4, so the total stays 12.
-                int j2= Mathf.FloorToInt(attack / soldierPosition.Count);
+                int j2= attack / soldierPosition.Count;
                 if (i== j - 1)
                 {
-                    soldierControy[i].GetComponent<SoldierControy>().InitData(mapControl, targetMap, attack - j2* (j-1), speed);
+                    soldierControy[i].InitData(mapControl, targetMap, attack - j2* (j-1), speed);
                 }
                 else
                 {
-                    soldierControy[i].GetComponent<SoldierControy>().InitData(mapControl, targetMap, j2, speed);
+                    soldierControy[i].InitData(mapControl, targetMap, j2, speed);
                 }
             }
             // Registered with OperationControl here and unregistered in SoldierControy.MoveOver.
