@@ -173,9 +173,9 @@ public class UIControy : MonoBehaviour
     {
         SelfADPanel.gameObject.SetActive(true);
         var aD = GameADControy.nInstace.GetADData();
-        SelfADPanel.transform.Find("APPURL").GetComponent<Text>().text = aD.appUrl;
-        SelfADPanel.transform.Find("GameBtn/Text").GetComponent<Text>().text = aD.introduce;
-        SelfADPanel.transform.Find("GameBtn").GetComponent<Image>().sprite = aD.img;
+        SelfADPanel.Find("APPURL").GetComponent<Text>().text = aD.appUrl;
+        SelfADPanel.Find("GameBtn/Text").GetComponent<Text>().text = aD.introduce;
+        SelfADPanel.Find("GameBtn").GetComponent<Image>().sprite = aD.img;
 
         if (UmengGameExample.nInstace != null) 
         {
@@ -186,7 +186,7 @@ public class UIControy : MonoBehaviour
     {
         // The URL is read back from the label filled in ShowSelfAD, so no advert data needs to be
         // kept here.
-        var nURL = SelfADPanel.transform.Find("APPURL").GetComponent<Text>().text;
+        var nURL = SelfADPanel.Find("APPURL").GetComponent<Text>().text;
         HideSelfAD();
         // An empty label means no link: the panel just closes and no click is reported.
         if (nURL!= string.Empty)
@@ -229,19 +229,19 @@ public class UIControy : MonoBehaviour
             starAnima.SetActive(isShow);
         }
         // Panels rest 2000 units off to the right in local X; the tween lasts 1 second.
-        float endPositionX= 2000;float MoveSpeed = 1;
+        float endPositionX= 2000;float moveTime = 1;
         if (isShow) 
         {
             nPanel.gameObject.SetActive(true);
             // Jump off-screen first, then slide to centerPosition in world space.
             nPanel.localPosition = new Vector3(endPositionX, nPanel.localPosition.y, nPanel.localPosition.z);
-            nPanel.DOMove(centerPosition,MoveSpeed).SetEase(Ease.Linear).onComplete = () =>
+            nPanel.DOMove(centerPosition,moveTime).SetEase(Ease.Linear).onComplete = () =>
             {
             };
         }
         else
         {
-            nPanel.DOLocalMoveX(endPositionX, MoveSpeed).SetEase(Ease.Linear).onComplete = () =>
+            nPanel.DOLocalMoveX(endPositionX, moveTime).SetEase(Ease.Linear).onComplete = () =>
             {
                 // Deactivate only once the slide ends so the panel stays visible while it leaves.
                 nPanel.gameObject.SetActive(false);
