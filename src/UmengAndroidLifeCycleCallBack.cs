@@ -6,7 +6,7 @@ public class UmengAndroidLifeCycleCallBack : MonoBehaviour
     {
         // Persists across scene loads so pause, resume and quit are still reported after scene
         // changes.
-        DontDestroyOnLoad(gameObject.transform.gameObject);
+        DontDestroyOnLoad(gameObject);
     }
 
     private void OnApplicationPause(bool isPause)
