@@ -62,11 +62,9 @@ public class CallGDT : MonoBehaviour
 	
 	public bool IsHaveCP()
 	{
-		bool returnHave = false;
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 	    AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		returnHave = jo.Call<bool>("GetHaveCP");
-		return returnHave;
+		return jo.Call<bool>("GetHaveCP");
 	}
 
 	public void ShowCP()
