@@ -20,7 +20,6 @@ public class MosePositonControy : MonoBehaviour {
     void Update() {
         if (isSJ) {
             if (Input.touchCount >= 1) {
-                Touch touch = Input.GetTouch(0);
                 Vector2 localPos;
                 // The canvas is assumed to be screen-space overlay, hence the null camera.
                 RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, Input.mousePosition, null, out localPos);

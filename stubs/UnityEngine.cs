@@ -296,16 +296,10 @@ namespace UnityEngine
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
     }
 
-    public struct Touch
-    {
-        public Vector2 position;
-    }
-
     public static class Input
     {
         public static Vector3 mousePosition;
         public static int touchCount;
-        public static Touch GetTouch(int index) { return new Touch { position = mousePosition }; }
     }
 
     public enum EventType { MouseDown, MouseUp, MouseDrag, Repaint }
