@@ -47,12 +47,12 @@ public class LeveUIControl : MonoBehaviour
         int nBtnHight = 120;
 
         // Integer division: 20 levels at 5 per row gives 4 rows.
-        int nLevel = Mathf.CeilToInt(maxLeve / nBtnStarNumber);
+        int nRow = Mathf.CeilToInt(maxLeve / nBtnStarNumber);
 
         Vector2 nSize = transform.GetComponent<RectTransform>().sizeDelta;
         // 4 rows at 120 gives a height of 480, and the content is shifted down by 240 so its top
         // lines up.
-        int nHight = nBtnHight * nLevel;
+        int nHight = nBtnHight * nRow;
         transform.GetComponent<RectTransform>().sizeDelta = new Vector2(nSize.x, nHight);
         transform.GetComponent<RectTransform>().localPosition = new Vector2(0, -nHight / 2);
     }
