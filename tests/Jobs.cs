@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job of ../shared/JOBS.md, driven as the example drives the game.
+// One test for each thing that the game does, driven as the example drives the game.
 public class Jobs
 {
     static bool Open(int level)
